@@ -10,14 +10,18 @@ namespace WELBELIX.Web.Modules.EntraEAM
 {
     public static class EntraEamValidation
     {
+        /// <summary>Entra ID's address; a setting points it elsewhere, such as at a stand-in.</summary>
+        public static string Authority { get; set; } = "https://login.microsoftonline.com";
+
         public static async Task<TokenValidationResult> ValidateAsync(string token, string tenantId, string applicationId, string userEmail)
         {
             // Signing keys and the issuer come from this tenant-specific metadata document.
-            string metadataAddress = $"https://login.microsoftonline.com/{tenantId}/v2.0/.well-known/openid-configuration";
+            string metadataAddress = $"{Authority}/{tenantId}/v2.0/.well-known/openid-configuration";
 
             // A new ConfigurationManager is created on every call, so the metadata is fetched for
             // each validation and not cached between calls.
-            var configurationManager = new ConfigurationManager<OpenIdConnectConfiguration>(metadataAddress, new OpenIdConnectConfigurationRetriever());
+            var configurationManager = new ConfigurationManager<OpenIdConnectConfiguration>(metadataAddress, new OpenIdConnectConfigurationRetriever(),
+                new HttpDocumentRetriever { RequireHttps = metadataAddress.StartsWith("https:") });
             var config = await configurationManager.GetConfigurationAsync();
 
             var validationParams = new TokenValidationParameters

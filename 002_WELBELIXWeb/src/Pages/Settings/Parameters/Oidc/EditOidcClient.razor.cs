@@ -74,75 +74,7 @@ namespace WELBELIX.Web.Pages.Settings.Parameters.Oidc
 
                     var permissions = JsonSerializer.Deserialize<List<string>>(client.Permissions ?? "[]")!;
 
-                    // Remove GrantTypes/ResponseTypes
-                    var grantTypesToRemove = new[]
-                    {
-                        OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
-                        OpenIddictConstants.Permissions.GrantTypes.Implicit,
-                        OpenIddictConstants.Permissions.ResponseTypes.CodeIdToken,
-                        OpenIddictConstants.Permissions.ResponseTypes.CodeIdTokenToken,
-                        OpenIddictConstants.Permissions.ResponseTypes.CodeToken,
-                        OpenIddictConstants.Permissions.ResponseTypes.Code,
-                        OpenIddictConstants.Permissions.ResponseTypes.IdToken,
-                        OpenIddictConstants.Permissions.ResponseTypes.IdTokenToken,
-                        OpenIddictConstants.Permissions.ResponseTypes.Token,
-                    };
-
-                    foreach (var grantType in grantTypesToRemove)
-                    {
-                        AddOrRemoveElement(permissions, grantType, false);
-                    }
-
-                    // Add grant types depended on AuthorizationCodeFlow and ImplicitFlow
-                    if (Model.AuthorizationCodeFlow && Model.ImplicitFlow)
-                    {
-                        // Add all
-                        var grantAndResponseTypeList = new List<string>
-                        {
-                            OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
-                            OpenIddictConstants.Permissions.GrantTypes.Implicit,
-                            OpenIddictConstants.Permissions.ResponseTypes.CodeIdToken,
-                            OpenIddictConstants.Permissions.ResponseTypes.CodeIdTokenToken,
-                            OpenIddictConstants.Permissions.ResponseTypes.CodeToken,
-                        };
-
-                        foreach (var gr in grantAndResponseTypeList)
-                        {
-                            AddOrRemoveElement(permissions, gr, true);
-                        }
-                    }
-                    else if (Model.AuthorizationCodeFlow)
-                    {
-                        // Add only AuthorizationCode specific grant types
-                        var grantAndResponseTypeList = new List<string>
-                        {
-                            OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
-                            OpenIddictConstants.Permissions.ResponseTypes.Code,
-                        };
-
-                        foreach (var gr in grantAndResponseTypeList)
-                        {
-                            AddOrRemoveElement(permissions, gr, true);
-                        }
-                    }
-                    else if (Model.ImplicitFlow)
-                    {
-                        // Add only Implicit specific grant types
-                        var grantAndResponseTypeList = new List<string>
-                        {
-                            OpenIddictConstants.Permissions.GrantTypes.Implicit,
-                            OpenIddictConstants.Permissions.ResponseTypes.IdToken,
-                            OpenIddictConstants.Permissions.ResponseTypes.IdTokenToken,
-                            OpenIddictConstants.Permissions.ResponseTypes.Token,
-                        };
-
-                        foreach (var gr in grantAndResponseTypeList)
-                        {
-                            AddOrRemoveElement(permissions, gr, true);
-                        }
-                    }
-
-                    AddOrRemoveElement(permissions, OpenIddictConstants.Permissions.GrantTypes.RefreshToken, Model.RefreshTokenFlow);
+                    ApplyFlowPermissions(permissions, Model);
 
                     var requirements = JsonSerializer.Deserialize<List<string>>(client.Requirements ?? "[]")!;
 
@@ -169,7 +101,84 @@ namespace WELBELIX.Web.Pages.Settings.Parameters.Oidc
             }
         }
 
-        private void AddOrRemoveElement(List<string> list, string element, bool shouldAdd)
+        /// <summary>
+        /// Sets the grant and response type permissions of the chosen flows. A new application
+        /// gets its permissions by the same rules.
+        /// </summary>
+        public static void ApplyFlowPermissions(List<string> permissions, OidcApplicationUpdateModel model)
+        {
+            // Remove GrantTypes/ResponseTypes
+            var grantTypesToRemove = new[]
+            {
+                OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
+                OpenIddictConstants.Permissions.GrantTypes.Implicit,
+                OpenIddictConstants.Permissions.ResponseTypes.CodeIdToken,
+                OpenIddictConstants.Permissions.ResponseTypes.CodeIdTokenToken,
+                OpenIddictConstants.Permissions.ResponseTypes.CodeToken,
+                OpenIddictConstants.Permissions.ResponseTypes.Code,
+                OpenIddictConstants.Permissions.ResponseTypes.IdToken,
+                OpenIddictConstants.Permissions.ResponseTypes.IdTokenToken,
+                OpenIddictConstants.Permissions.ResponseTypes.Token,
+            };
+
+            foreach (var grantType in grantTypesToRemove)
+            {
+                AddOrRemoveElement(permissions, grantType, false);
+            }
+
+            // Add grant types depended on AuthorizationCodeFlow and ImplicitFlow
+            if (model.AuthorizationCodeFlow && model.ImplicitFlow)
+            {
+                // Add all
+                var grantAndResponseTypeList = new List<string>
+                {
+                    OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
+                    OpenIddictConstants.Permissions.GrantTypes.Implicit,
+                    OpenIddictConstants.Permissions.ResponseTypes.CodeIdToken,
+                    OpenIddictConstants.Permissions.ResponseTypes.CodeIdTokenToken,
+                    OpenIddictConstants.Permissions.ResponseTypes.CodeToken,
+                };
+
+                foreach (var gr in grantAndResponseTypeList)
+                {
+                    AddOrRemoveElement(permissions, gr, true);
+                }
+            }
+            else if (model.AuthorizationCodeFlow)
+            {
+                // Add only AuthorizationCode specific grant types
+                var grantAndResponseTypeList = new List<string>
+                {
+                    OpenIddictConstants.Permissions.GrantTypes.AuthorizationCode,
+                    OpenIddictConstants.Permissions.ResponseTypes.Code,
+                };
+
+                foreach (var gr in grantAndResponseTypeList)
+                {
+                    AddOrRemoveElement(permissions, gr, true);
+                }
+            }
+            else if (model.ImplicitFlow)
+            {
+                // Add only Implicit specific grant types
+                var grantAndResponseTypeList = new List<string>
+                {
+                    OpenIddictConstants.Permissions.GrantTypes.Implicit,
+                    OpenIddictConstants.Permissions.ResponseTypes.IdToken,
+                    OpenIddictConstants.Permissions.ResponseTypes.IdTokenToken,
+                    OpenIddictConstants.Permissions.ResponseTypes.Token,
+                };
+
+                foreach (var gr in grantAndResponseTypeList)
+                {
+                    AddOrRemoveElement(permissions, gr, true);
+                }
+            }
+
+            AddOrRemoveElement(permissions, OpenIddictConstants.Permissions.GrantTypes.RefreshToken, model.RefreshTokenFlow);
+        }
+
+        private static void AddOrRemoveElement(List<string> list, string element, bool shouldAdd)
         {
             if (shouldAdd)
             {

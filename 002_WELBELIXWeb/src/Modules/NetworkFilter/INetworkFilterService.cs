@@ -1,0 +1,7 @@
+namespace WELBELIX.Web.Modules.NetworkFilter
+{
+    public interface INetworkFilterService
+    {
+        bool IsLocationAllowed(string location);
+    }
+}

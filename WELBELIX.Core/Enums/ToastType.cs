@@ -1,0 +1,7 @@
+namespace WELBELIX.Core.Enums;
+
+public enum ToastType
+{
+    Success,
+    Error
+}

@@ -1,0 +1,8 @@
+namespace WELBELIX.Core.Exceptions;
+
+public class ValvavanOpenIdConnectException : Exception
+{
+    public ValvavanOpenIdConnectException(string message) : base(message)
+    {
+    }
+}
