@@ -13,6 +13,8 @@ using WELBELIX.Web.Modules.HESv4Migration;
 using WELBELIX.Web.Modules.NetworkFilter;
 
 var builder = WebApplication.CreateBuilder(args);
+// The site's files and the framework's scripts are served from the build output in every environment.
+builder.WebHost.UseStaticWebAssets();
 CommanLineArgs.AddInMemoryCollection(args, builder.Configuration);
 AppConstants.Server.Url = builder.Configuration["ServerSettings:Url"]!;
 EntraEamValidation.Authority = builder.Configuration["EntraEam:Authority"] ?? EntraEamValidation.Authority;
