@@ -130,6 +130,7 @@ namespace WELBELIX.Migrations.MsSql.Migrations
                 {
                     Id = table.Column<string>(maxLength: 450, nullable: false),
                     UserId = table.Column<byte[]>(nullable: true),
+                    PublicKey = table.Column<byte[]>(nullable: true),
                     UserHandle = table.Column<byte[]>(nullable: true),
                     SignCount = table.Column<long>(nullable: false),
                     IsBackupEligible = table.Column<bool>(nullable: false),

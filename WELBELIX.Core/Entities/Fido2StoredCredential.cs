@@ -8,6 +8,7 @@ public class Fido2StoredCredential
 {
     public string Id { get; set; } = Guid.NewGuid().ToString();
     public byte[]? UserId { get; set; }
+    public byte[]? PublicKey { get; set; }
     public byte[]? UserHandle { get; set; }
     public uint SignCount { get; set; }
     public bool IsBackupEligible { get; set; }

@@ -36,10 +36,14 @@ public class ExportTests
         db.Positions.Add(new Position { Name = "Engineer" });
         db.Departments.Add(new Department { Name = "IT" });
         db.DomainSettings.Add(new DomainSettings { Type = 1, Name = "contoso", Credentials = """{"TenantId":"t1","ApplicationId":"a1"}""" });
-        db.Fido2StoredCredentials.Add(new Fido2StoredCredential { UserId = [1], Descriptor = new PublicKeyCredentialDescriptor([7, 8, 9]) });
+        db.Fido2StoredCredentials.Add(new Fido2StoredCredential { UserId = [1], PublicKey = [4, 5, 6], Descriptor = new PublicKeyCredentialDescriptor([7, 8, 9]) });
         db.SamlRelyingParties.AddRange(
+            new SamlRelyingParty { Name = "Files" },
             new SamlRelyingParty { Name = "Portal", AssertionAttributes = new() { ["uid"] = "ExternalId" } },
-            new SamlRelyingParty { Name = "Wiki", AssertionAttributes = new() { ["uid"] = "email" } });
+            new SamlRelyingParty { Name = "Wiki", AssertionAttributes = new() { ["uid"] = "email" } },
+            new SamlRelyingParty { Name = "Mail", AssertionAttributes = new() { ["mid"] = "ExternalId" } },
+            new SamlRelyingParty { Name = "Chat", AssertionAttributes = new() { ["mid"] = "name" } },
+            new SamlRelyingParty { Name = "Blog", AssertionAttributes = new() { ["nick"] = "name" } });
         db.Workstations.Add(new Workstation { Name = "PC-1" });
         db.WsFedRelyingParties.Add(new WsFedRelyingParty { Name = "Share", Realm = "urn:share" });
         db.SoftwareVaults.Add(new SoftwareVault { Model = "Phone", OwnerId = alice.Id });
@@ -67,9 +71,13 @@ public class ExportTests
         Assert.Equal("Engineer", Assert.Single(data.Positions).Name);
         Assert.Equal("IT", Assert.Single(data.Departments).Name);
         Assert.Equal("t1", Assert.Single(data.DomainSettings).EntraIdCredentials!.TenantId);
-        Assert.Equal(new byte[] { 7, 8, 9 }, Assert.Single(data.Fido2Credentials).PublicKey);
-        var saml = Assert.Single(data.SamlApps);
-        Assert.Equal(("uid", "Portal"), (saml.Id, saml.Name));
+        Assert.Equal(new byte[] { 4, 5, 6 }, Assert.Single(data.Fido2Credentials).PublicKey);
+        var saml = data.SamlApps.ToDictionary(s => s.Id!);
+        Assert.Equal(3, saml.Count);
+        Assert.Equal(("Portal", "uid"), (saml["uid"].Name, saml["uid"].AssertionAttributes["ExternalId"]));
+        Assert.Equal(("Mail", "mid"), (saml["mid"].Name, saml["mid"].AssertionAttributes["ExternalId"]));
+        Assert.Null(saml["nick"].Name);
+        Assert.Empty(saml["nick"].AssertionAttributes);
         Assert.Equal("PC-1", Assert.Single(data.Workstations).Name);
         Assert.Equal("urn:share", Assert.Single(data.WsFedApps).Realm);
         Assert.Equal(alice.Id, Assert.Single(data.SoftwareVaults).UserId);

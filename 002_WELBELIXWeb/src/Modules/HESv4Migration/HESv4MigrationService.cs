@@ -133,7 +133,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
                 {
                     Id = pk.Id,
                     UserId = pk.UserId,
-                    PublicKey = pk.Descriptor.Id,
+                    PublicKey = pk.PublicKey,
                     UserHandle = pk.UserHandle,
                     SignCount = pk.SignCount,
                     IsBackupEligible = pk.IsBackupEligible,
@@ -194,7 +194,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
                     {
                         Id = kv.Key,
                         Name = samlSps.FirstOrDefault(x =>
-                            x.AssertionAttributes!.Any(a => string.Equals(a.Key, kv.Key) && string.Equals(a.Value, "ExternalId", StringComparison.OrdinalIgnoreCase)))!.Name!,
+                            x.AssertionAttributes?.Any(a => string.Equals(a.Key, kv.Key) && string.Equals(a.Value, "ExternalId", StringComparison.OrdinalIgnoreCase)) == true)?.Name!,
                         Issuer = null,
                         AcsDestination = null,
                         UseAcsArtifact = false,
@@ -206,7 +206,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
                         AssertionAttributes = samlSps.Where(s => s.AssertionAttributes != null)
                             .SelectMany(s => s.AssertionAttributes)
                             .Where(kv => string.Equals(kv.Value, "ExternalId", StringComparison.OrdinalIgnoreCase))
-                            .Where(kv => string.Equals(kv.Key, kv.Key))
+                            .Where(a => string.Equals(a.Key, kv.Key))
                             .DistinctBy(kv => kv.Value).ToDictionary(kv => kv.Value, kv => kv.Key),
                         ReauthenticationInterval = 0,
                         IdpCertificateData = null,

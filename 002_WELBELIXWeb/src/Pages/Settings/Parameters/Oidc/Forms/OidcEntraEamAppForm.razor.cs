@@ -109,7 +109,7 @@ public class OidcEntraEamAppForm : ComponentBase
             }
             catch (Exception ex)
             {
-                Logger.LogError(ex.Message);
+                Logger.LogError(ex, ex.Message);
             }
         });
     }
