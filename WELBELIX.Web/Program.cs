@@ -15,7 +15,7 @@ using WELBELIX.Web.Modules.NetworkFilter;
 var builder = WebApplication.CreateBuilder(args);
 // The site's files and the framework's scripts are served from the build output in every environment.
 builder.WebHost.UseStaticWebAssets();
-CommanLineArgs.AddInMemoryCollection(args, builder.Configuration);
+CommandLineArgs.AddInMemoryCollection(args, builder.Configuration);
 AppConstants.Server.Url = builder.Configuration["ServerSettings:Url"]!;
 EntraEamValidation.Authority = builder.Configuration["EntraEam:Authority"] ?? EntraEamValidation.Authority;
 

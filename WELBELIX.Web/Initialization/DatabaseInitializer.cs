@@ -19,9 +19,9 @@ namespace WELBELIX.Web.Initialization
             await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Database.MigrateAsync();
 
             var configuration = scope.ServiceProvider.GetRequiredService<IConfiguration>();
-            var userName = configuration[CommanLineArgs.UserName];
-            var email = configuration[CommanLineArgs.UserEmail];
-            var password = configuration[CommanLineArgs.UserPassword];
+            var userName = configuration[CommandLineArgs.UserName];
+            var email = configuration[CommandLineArgs.UserEmail];
+            var password = configuration[CommandLineArgs.UserPassword];
             if (userName == null || email == null || password == null)
                 return;
 

@@ -82,12 +82,12 @@ public class StartTests
     public void CommandLineArgs_AFlagGivesTheNextElement_AnAbsentOrLastFlagGivesNull()
     {
         var configuration = new ConfigurationBuilder();
-        CommanLineArgs.AddInMemoryCollection(["--user_name", "admin", "--user_email", "--user_password"], configuration);
+        CommandLineArgs.AddInMemoryCollection(["--user_name", "admin", "--user_email", "--user_password"], configuration);
         var built = configuration.Build();
 
-        Assert.Equal("admin", built[CommanLineArgs.UserName]);
-        Assert.Equal("--user_password", built[CommanLineArgs.UserEmail]);
-        Assert.Null(built[CommanLineArgs.UserPassword]);
-        Assert.Null(built[CommanLineArgs.AppToken]);
+        Assert.Equal("admin", built[CommandLineArgs.UserName]);
+        Assert.Equal("--user_password", built[CommandLineArgs.UserEmail]);
+        Assert.Null(built[CommandLineArgs.UserPassword]);
+        Assert.Null(built[CommandLineArgs.AppToken]);
     }
 }

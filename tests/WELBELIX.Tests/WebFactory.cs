@@ -19,12 +19,12 @@ public class WebFactory : WebApplicationFactory<Program>
         builder.UseSetting("Database:Provider", "Sqlite");
         builder.UseSetting("ConnectionStrings:DefaultConnection", ConnectionString);
         builder.UseSetting("ServerSettings:NetworkFilter", NetworkFilter.ToString());
-        // The flags as CommanLineArgs stores them; set last, over its values for the absent flags.
+        // The flags as CommandLineArgs stores them; set last, over its values for the absent flags.
         builder.ConfigureAppConfiguration(config => config.AddInMemoryCollection(new Dictionary<string, string?>
         {
-            [CommanLineArgs.UserName] = UserName,
-            [CommanLineArgs.UserEmail] = Email,
-            [CommanLineArgs.UserPassword] = Password
+            [CommandLineArgs.UserName] = UserName,
+            [CommandLineArgs.UserEmail] = Email,
+            [CommandLineArgs.UserPassword] = Password
         }));
     }
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace WELBELIX.Web.Initialization
 {
-    public static class CommanLineArgs
+    public static class CommandLineArgs
     {
         public const string AppDomain = "--app_domain";
         public const string AppToken = "--app_token";
