@@ -1,21 +1,7 @@
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Microsoft.AspNetCore.Diagnostics;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Localization;
-using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.Mvc.Rendering;
-using Microsoft.AspNetCore.Mvc.TagHelpers;
-using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using Microsoft.AspNetCore.Routing;
-using Microsoft.AspNetCore.SignalR;
-using Microsoft.AspNetCore.StaticFiles;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
-using Microsoft.JSInterop;
+using Microsoft.AspNetCore.Components.Rendering;
+using WELBELIX.Web.Components;
+using WELBELIX.Web.Resources;
 
 namespace WELBELIX.Web.Pages.Settings.OrgStructure;
 
@@ -26,25 +12,25 @@ public class OrgStructureTabList : ComponentBase
     /// Sequence numbers are fixed literals, not counters. The renderer matches frames between
     /// renders by them, so they must stay constant and increasing; computing them breaks diffing.
     /// </summary>
-    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenComponent<WELBELIX.Web.Components.TabList>(0);
+        builder.OpenComponent<TabList>(0);
         // The two tabs are passed as the TabList's ChildContent fragment, so they render inside
         // it. Each OpenComponent needs its CloseComponent before the next sibling opens.
-        __builder.AddAttribute(1, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder2 => {
-            __builder2.OpenComponent<WELBELIX.Web.Components.TabItem>(2);
+        builder.AddAttribute(1, "ChildContent", (RenderFragment)(tabs => {
+            tabs.OpenComponent<TabItem>(2);
             // The caption is read from the resource class on every render, not cached here.
-            __builder2.AddAttribute(3, "Name", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(WELBELIX.Web.Resources.Resource.Label_Companies));
-            __builder2.AddAttribute(4, "Url", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>("/org-structure"));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(5, "\n    ");
-            __builder2.OpenComponent<WELBELIX.Web.Components.TabItem>(6);
-            __builder2.AddAttribute(7, "Name", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(WELBELIX.Web.Resources.Resource.Label_Positions));
-            __builder2.AddAttribute(8, "Url", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>("/org-structure/positions"));
-            __builder2.CloseComponent();
+            tabs.AddAttribute(3, "Name", Resource.Label_Companies);
+            tabs.AddAttribute(4, "Url", "/org-structure");
+            tabs.CloseComponent();
+            tabs.AddMarkupContent(5, "\n    ");
+            tabs.OpenComponent<TabItem>(6);
+            tabs.AddAttribute(7, "Name", Resource.Label_Positions);
+            tabs.AddAttribute(8, "Url", "/org-structure/positions");
+            tabs.CloseComponent();
         }
         ));
-        __builder.CloseComponent();
+        builder.CloseComponent();
     }
 
-    }
+}
