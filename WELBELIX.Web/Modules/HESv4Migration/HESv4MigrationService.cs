@@ -23,7 +23,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
         public async Task<MigrationData> GetMigrationJsonAsync()
         {
             var employees = await _dbContext.Employees.ToListAsync();
-            var typedUsers = employees.Where(u => u is Employee).Cast<Employee>().OrderBy(u => u.UserName).ToList();
+            var users = employees.OrderBy(u => u.UserName).ToList();
 
             var userTokens = await _dbContext.UserTokens.ToListAsync();
 
@@ -31,12 +31,9 @@ namespace WELBELIX.Web.Modules.HESv4Migration
 
             var userRoles = await _dbContext.UserRoles.ToListAsync();
 
-            var dbContextPositions = await _dbContext.Positions.ToListAsync();
+            var positions = await _dbContext.Positions.ToListAsync();
 
-            var userPositions = dbContextPositions;
-
-            var dbContextDepartments = await _dbContext.Departments.ToListAsync();
-            var userDepartments = dbContextDepartments;
+            var departments = await _dbContext.Departments.ToListAsync();
 
             var domainSettings = await _dbContext.DomainSettings.ToListAsync();
 
@@ -60,7 +57,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
 
             var migration = new MigrationData
             {
-                Users = typedUsers.Select(u => new MigrationUser
+                Users = users.Select(u => new MigrationUser
                 {
                     Id = u.Id,
                     UserName = u.UserName!,
@@ -105,8 +102,8 @@ namespace WELBELIX.Web.Modules.HESv4Migration
                     UserId = ur.UserId,
                     RoleId = ur.RoleId
                 }).ToList(),
-                Positions = userPositions.Select(p => new MigrationPosition { Id = p.Id, Name = p.Name }).ToList(),
-                Departments = userDepartments.Select(d => new MigrationDepartment { Id = d.Id, Name = d.Name })
+                Positions = positions.Select(p => new MigrationPosition { Id = p.Id, Name = p.Name }).ToList(),
+                Departments = departments.Select(d => new MigrationDepartment { Id = d.Id, Name = d.Name })
                     .ToList(),
                 DomainSettings = domainSettings.Select(ds => new MigrationDomainSettings
                 {
@@ -215,7 +212,7 @@ namespace WELBELIX.Web.Modules.HESv4Migration
                         IdpCertificateValidFrom = DateTime.MinValue,
                         IdpCertificateValidTo = DateTime.MinValue
                     }).ToList(),
-                UserAttributes = typedUsers.SelectMany(u => u.Attributes.Select(attr => new MigrationUserAttribute
+                UserAttributes = users.SelectMany(u => u.Attributes.Select(attr => new MigrationUserAttribute
                 {
                     UserId = u.Id,
                     Key = attr.Key,

@@ -27,8 +27,7 @@ namespace WELBELIX.Web.Modules.NetworkFilter
                 return false;
             }
 
-            var requestPath = location;
-            if (!Uri.TryCreate(requestPath, UriKind.RelativeOrAbsolute, out var uri))
+            if (!Uri.TryCreate(location, UriKind.RelativeOrAbsolute, out var uri))
             {
                 return false;
             }

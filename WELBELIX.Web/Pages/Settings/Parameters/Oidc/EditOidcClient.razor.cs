@@ -88,7 +88,7 @@ namespace WELBELIX.Web.Pages.Settings.Parameters.Oidc
 
                     await OpenIddictApplicationManager.UpdateAsync(client);
 
-                    var apps = await ((IAsyncEnumerable<OpenIddict.EntityFrameworkCore.Models.OpenIddictEntityFrameworkCoreApplication>)OpenIddictApplicationManager.ListAsync()).ToListAsync();
+                    var apps = await OpenIddictApplicationManager.ListAsync().ToListAsync();
 
                     await ToastService.ShowToastAsync(Resource.Parameters_EditOidcClient_Toast);
                     await ModalDialogClose(apps);

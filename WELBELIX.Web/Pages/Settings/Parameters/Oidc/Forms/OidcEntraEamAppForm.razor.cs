@@ -31,7 +31,7 @@ public class OidcEntraEamAppForm : ComponentBase
         ClientId = SecretGenerator.Generate(32),
         IsPublic = true,
         ImplicitFlow = true,
-        RedirectUri = $"https://login.microsoftonline.com/common/federation/externalauthprovider"
+        RedirectUri = "https://login.microsoftonline.com/common/federation/externalauthprovider"
     };
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
